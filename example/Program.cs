@@ -29,8 +29,8 @@ new Fetcher().Search(templates, query, 2, maxWaiting, CultureInfo.InvariantCultu
 ItineraryResultBase Result(TemplateBase template) =>
     (ItineraryResultBase)CacheUtil.Get(CacheUtil.CreateCacheKey(sessionKey, query.Id.ToString(), template.MerchantId.ToString()));
 
-// Waits until the search is Success and every merchant given flights has saved them.
-SpinWait.SpinUntil(() => search.Status == SearchStatus.Success && templates.All(t => Result(t).HasResults || ((ListTemplate)t).Flights.Count == 0), maxWaiting);
+// Waits until every template has finished and the search is Success.
+SpinWait.SpinUntil(() => search.Status == SearchStatus.Success, maxWaiting);
 foreach (var template in templates)
 {
     var result = Result(template);

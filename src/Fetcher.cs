@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using FenriTor.Indexus.Common.Handler;
@@ -20,6 +21,9 @@ namespace FenriTor.Indexus.BusinessObject.Loader
     {
         private IQuery query;
         private string sessionID = string.Empty;
+
+        // Templates still running, by the search's cache key.
+        private static readonly ConcurrentDictionary<string, int> PendingTemplates = new ConcurrentDictionary<string, int>();
 
         [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId="0#")]
         [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId="1#")]
@@ -105,6 +109,7 @@ namespace FenriTor.Indexus.BusinessObject.Loader
                 // One delegate serves every template; the per-template values travel in the param
                 // array and must match the UrlFetcher signature in order and type.
                 var urlfetchersrc = new UrlFetcher(GetItems);
+                PendingTemplates.AddOrUpdate(CacheUtil.CreateCacheKey(sessionID, ((AirplaneQuery)query).Id.ToString(), string.Empty), templates.Count, (key, count) => count + templates.Count);
                 foreach (TemplateBase template in templates)
                 {
                     // The placeholder is cached before the request is posted, so a worker's real
@@ -148,12 +153,16 @@ namespace FenriTor.Indexus.BusinessObject.Loader
 
                 // The cast assumes every query is an AirplaneQuery; any other IQuery throws
                 // InvalidCastException on the worker.
-                var item = (SearchItemCache)CacheUtil.Get(CacheUtil.CreateCacheKey(sessionID, ((AirplaneQuery)query).Id.ToString(), string.Empty));
+                var searchKey = CacheUtil.CreateCacheKey(sessionID, ((AirplaneQuery)query).Id.ToString(), string.Empty);
+                var item = (SearchItemCache)CacheUtil.Get(searchKey);
+                var pending = PendingTemplates.AddOrUpdate(searchKey, 0, (key, count) => count - 1);
                 if (item != null)
                 {
-                    // Status is set after each template finishes, so the search shows Success once
-                    // the first template completes, not when all have.
-                    item.Status = FenriTor.Indexus.Common.Enumeration.SearchStatus.Success;
+                    // The search shows Success once the last of its templates completes.
+                    if (pending == 0)
+                    {
+                        item.Status = FenriTor.Indexus.Common.Enumeration.SearchStatus.Success;
+                    }
                 }
                 else
                 {

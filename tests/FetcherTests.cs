@@ -18,9 +18,11 @@ namespace FenriTor.Indexus.Tests
         private sealed class Template : TemplateBase
         {
             public bool Saves { get; set; }
+            public ManualResetEventSlim Release { get; set; }
 
             public override void GetItems(IQuery query, int maxItems, CultureInfo cultureInfo, string sessionID)
             {
+                Release?.Wait();
                 if (Saves)
                 {
                     SaveIternaryItemsToCache(new ItineraryResultBase { HasResults = true }, query, sessionID);
@@ -51,9 +53,13 @@ namespace FenriTor.Indexus.Tests
         public void SearchCachesEachMerchantAndTurnsSuccess()
         {
             var query = new AirplaneQuery();
-            var search = StartSearch(new Fetcher(), query, "search", new Template { MerchantId = 1, Saves = true }, new Template { MerchantId = 2, TemplateId = 20 });
+            var release = new ManualResetEventSlim();
+            var search = StartSearch(new Fetcher(), query, "search", new Template { MerchantId = 1, Saves = true }, new Template { MerchantId = 2, TemplateId = 20, Release = release });
 
-            Assert.True(SpinWait.SpinUntil(() => search.Status == SearchStatus.Success && Cached("search", query, 1).HasResults, TimeSpan.FromSeconds(10)));
+            Assert.True(SpinWait.SpinUntil(() => Cached("search", query, 1).HasResults, TimeSpan.FromSeconds(10)));
+            Assert.False(SpinWait.SpinUntil(() => search.Status == SearchStatus.Success, TimeSpan.FromMilliseconds(500)));
+            release.Set();
+            Assert.True(SpinWait.SpinUntil(() => search.Status == SearchStatus.Success, TimeSpan.FromSeconds(10)));
             var placeholder = Cached("search", query, 2);
             Assert.False(placeholder.HasResults);
             Assert.Equal(20, placeholder.TemplateID);
