@@ -108,7 +108,7 @@ namespace FenriTor.Indexus.BusinessObject.Loader
                 FenriTor.Indexus.Common.Pool.ThreadPoolManagement.ThreadPoolInit();
                 // One delegate serves every template; the per-template values travel in the param
                 // array and must match the UrlFetcher signature in order and type.
-                var urlfetchersrc = new UrlFetcher(GetItems);
+                var urlFetcher = new UrlFetcher(GetItems);
                 PendingTemplates.AddOrUpdate(CacheUtil.CreateCacheKey(sessionID, ((AirplaneQuery)query).Id.ToString(), string.Empty), templates.Count, (key, count) => count + templates.Count);
                 foreach (TemplateBase template in templates)
                 {
@@ -120,7 +120,7 @@ namespace FenriTor.Indexus.BusinessObject.Loader
                         {template, query, maxItems, cultureInfo, sessionID };
                         // Returns without waiting; results arrive in the cache asynchronously and
                         // maxWaiting is not applied here.
-                        FenriTor.Indexus.Common.Pool.ThreadPoolManagement.PostRequest(urlfetchersrc, param);
+                        FenriTor.Indexus.Common.Pool.ThreadPoolManagement.PostRequest(urlFetcher, param);
                 }
             }
             else
