@@ -20,7 +20,7 @@ CacheUtil.Insert(CacheUtil.CreateCacheKey(sessionKey, query.Id.ToString(), strin
 
 var templates = new TemplateCollection
 {
-    new ListTemplate { MerchantId = 1, TemplateId = 10, Flights = { new Flight { Airline = "LH", NumberNum = "400" }, new Flight { Airline = "BA", NumberNum = "117" }, new Flight { Airline = "AF", NumberNum = "22" } } },
+    new ListTemplate { MerchantId = 1, TemplateId = 10, Flights = { new Flight { Airline = "LH", Number = "400" }, new Flight { Airline = "BA", Number = "117" }, new Flight { Airline = "AF", Number = "22" } } },
     new ListTemplate { MerchantId = 2, TemplateId = 20 }
 };
 var maxWaiting = TimeSpan.FromSeconds(10);
@@ -35,7 +35,7 @@ foreach (var template in templates)
 {
     var result = Result(template);
     Console.WriteLine("Merchant " + template.MerchantId + ": " + (result.HasResults
-        ? string.Join(", ", result.FareDestinationTo.Select(flight => flight.Airline + " " + flight.NumberNum))
+        ? string.Join(", ", result.FareDestinationTo.Select(flight => flight.Airline + " " + flight.Number))
         : "no results"));
 }
 

@@ -51,12 +51,12 @@ namespace FenriTor.Indexus.BusinessObject.Loader
             flight.CodeShare = false;
             flight.FlightInformation.CodeSharedBy = string.Empty;
             flight.Airline = string.Empty;
-            flight.NumberNum= string.Empty;
-            flight.FlightInformation.AddAirplaneType = string.Empty;
+            flight.Number = string.Empty;
+            flight.FlightInformation.AirplaneType = string.Empty;
             flight.FlightInformation.ArrivalAt = string.Empty;
             flight.FlightInformation.ArrivalTerminal = string.Empty;
             flight.FlightInformation.DepartureFrom = string.Empty;
-            flight.FlightInformation.FlightInfoDepartureTerminal = string.Empty;
+            flight.FlightInformation.DepartureTerminal = string.Empty;
 
             // The same Flight instance is shared by both lists, so changing it through one list
             // changes it in the other.

@@ -10,7 +10,7 @@ namespace FenriTor.Indexus.ObjectModel.Basic.Flight
     {
         public string NumberMerchant { get; set; }
         public string Airline { get; set; }
-        public string NumberNum { get; set; }
+        public string Number { get; set; }
         public bool CodeShare { get; set; }
         public FlightInformation FlightInformation { get; set; }
     }

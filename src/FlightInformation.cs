@@ -9,10 +9,10 @@ namespace FenriTor.Indexus.ObjectModel.Basic.Flight
     public class FlightInformation
     {
         public string CodeSharedBy { get; set; }
-        public string AddAirplaneType { get; set; }
+        public string AirplaneType { get; set; }
         public string ArrivalAt { get; set; }
         public string ArrivalTerminal { get; set; }
         public string DepartureFrom { get; set; }
-        public string FlightInfoDepartureTerminal { get; set; }
+        public string DepartureTerminal { get; set; }
     }
 }

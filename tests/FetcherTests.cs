@@ -64,7 +64,7 @@ namespace FenriTor.Indexus.Tests
             Assert.False(placeholder.HasResults);
             Assert.Equal(20, placeholder.TemplateID);
             Assert.Equal(string.Empty, Assert.Single(placeholder.FareDestinationTo).Airline);
-            Assert.Equal(string.Empty, Assert.Single(placeholder.FareDestinationBack).NumberNum);
+            Assert.Equal(string.Empty, Assert.Single(placeholder.FareDestinationBack).Number);
         }
 
         [Fact]
